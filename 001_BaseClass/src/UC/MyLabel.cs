@@ -1,0 +1,42 @@
+using System.Drawing;
+using System.ComponentModel;
+using System.Windows.Forms;
+
+namespace BaseClass.UC
+{
+    public class MyLabel : Label
+    {
+        private int _LabelType;
+
+        /// <summary>
+        /// Font is reassigned on every paint. LabelType 0 gives 14-pixel text and 1 gives 12-pixel
+        /// text, overriding a designer font size. Other values keep the current font. Style,
+        /// charset and vertical flag carry over.
+        /// </summary>
+        protected override void OnPaint(PaintEventArgs e)
+        {
+            if (_LabelType == 0)
+            {
+                Font = new Font("宋体", 14, this.Font.Style, System.Drawing.GraphicsUnit.Pixel, this.Font.GdiCharSet, this.Font.GdiVerticalFont);
+            }
+            if (_LabelType == 1)
+            {
+                Font = new Font("宋体", 12, this.Font.Style, System.Drawing.GraphicsUnit.Pixel, this.Font.GdiCharSet, this.Font.GdiVerticalFont);
+            }
+            base.OnPaint(e);
+        }
+
+        [DefaultValue("0"), Description("类型")]
+        public int LabelType
+        {
+            get
+            {
+                return _LabelType;
+            }
+            set
+            {
+                _LabelType = value;
+            }
+        }
+    }
+}
