@@ -23,7 +23,12 @@ namespace BaseClass.UC
         {
             if (_ButtonType == 0)
             {
-                this.Font = new Font("宋体", 14, Font.Style, System.Drawing.GraphicsUnit.Pixel, Font.GdiCharSet, Font.GdiVerticalFont);
+                Font font = new Font("宋体", 14, Font.Style, System.Drawing.GraphicsUnit.Pixel, Font.GdiCharSet, Font.GdiVerticalFont);
+                // Assigning an equal font would invalidate again under Mono and repaint forever.
+                if (!font.Equals(this.Font))
+                {
+                    this.Font = font;
+                }
                 this.Height = 25;
             }
             base.OnPaint(e);

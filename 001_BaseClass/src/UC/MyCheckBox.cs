@@ -28,8 +28,13 @@ namespace BaseClass.UC
         {
             if (_CheckType == 0)
             {
-                // A new Font is made on each paint and the old one is not disposed.
-                this.Font = new Font("宋体", 14, this.Font.Style, GraphicsUnit.Pixel, this.Font.GdiCharSet, this.Font.GdiVerticalFont);
+                // A new Font is made on each paint and the old one is not disposed. It is assigned
+                // only when it differs, since an equal font would invalidate again under Mono.
+                Font font = new Font("宋体", 14, this.Font.Style, GraphicsUnit.Pixel, this.Font.GdiCharSet, this.Font.GdiVerticalFont);
+                if (!font.Equals(this.Font))
+                {
+                    this.Font = font;
+                }
             }
             base.OnPaint(pevent);
         }

@@ -9,19 +9,25 @@ namespace BaseClass.UC
         private int _LabelType;
 
         /// <summary>
-        /// Font is reassigned on every paint. LabelType 0 gives 14-pixel text and 1 gives 12-pixel
+        /// Font is reassigned on a paint when it differs; an equal one would invalidate again under
+        /// Mono. LabelType 0 gives 14-pixel text and 1 gives 12-pixel
         /// text, overriding a designer font size. Other values keep the current font. Style,
         /// charset and vertical flag carry over.
         /// </summary>
         protected override void OnPaint(PaintEventArgs e)
         {
+            Font font = this.Font;
             if (_LabelType == 0)
             {
-                Font = new Font("宋体", 14, this.Font.Style, System.Drawing.GraphicsUnit.Pixel, this.Font.GdiCharSet, this.Font.GdiVerticalFont);
+                font = new Font("宋体", 14, this.Font.Style, System.Drawing.GraphicsUnit.Pixel, this.Font.GdiCharSet, this.Font.GdiVerticalFont);
             }
             if (_LabelType == 1)
             {
-                Font = new Font("宋体", 12, this.Font.Style, System.Drawing.GraphicsUnit.Pixel, this.Font.GdiCharSet, this.Font.GdiVerticalFont);
+                font = new Font("宋体", 12, this.Font.Style, System.Drawing.GraphicsUnit.Pixel, this.Font.GdiCharSet, this.Font.GdiVerticalFont);
+            }
+            if (!font.Equals(this.Font))
+            {
+                Font = font;
             }
             base.OnPaint(e);
         }
