@@ -253,9 +253,8 @@ namespace BaseClass
             string strFolder;
             try
             {
-                // GetEnvironmentVariable returns null, not an exception, when "Temp" is unset. In
-                // that case the catch does not run, and the path begins with "\\".
-                strFolder = System.Environment.GetEnvironmentVariable("Temp");
+                // An unset "Temp" gives null, which is thrown so that the catch falls back.
+                strFolder = System.Environment.GetEnvironmentVariable("Temp") ?? throw new ArgumentNullException("Temp");
             }
             catch
             {
