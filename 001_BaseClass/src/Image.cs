@@ -410,9 +410,7 @@ namespace BaseClass
                         y = MarkTextPostionOffset;
                         break;
                     case 1:
-                        // x is computed as a left edge, but alignment below is Center, which
-                        // treats x as the text's middle, so the drawn text sits half its width
-                        // further right than these formulas assume.
+                        // x is the text's left edge, as the Near alignment below draws it.
                         x = (Width - TextSize.Width) / 2;
                         y = MarkTextPostionOffset;
                         break;
@@ -446,7 +444,7 @@ namespace BaseClass
                         break;
                 }
                 System.Drawing.StringFormat StringFormat = new System.Drawing.StringFormat();
-                StringFormat.Alignment = System.Drawing.StringAlignment.Center;
+                StringFormat.Alignment = System.Drawing.StringAlignment.Near;
                 // Effects other than 1 and 2 draw no shadow; the shadow uses the same alpha as the
                 // text.
                 if (MarkTextEffect > 0)
