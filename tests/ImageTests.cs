@@ -4,7 +4,7 @@ using Xunit;
 
 public class ImageTests : TempFolder
 {
-    /// <summary>Saves a picture of the given size whose columns are coloured by paint(x).</summary>
+    /// <summary>Saves a picture of the given size whose pixels are coloured by paint(x, y).</summary>
     private string Picture(string name, int width, int height, System.Func<int, int, Color> paint)
     {
         string path = PathOf(name);

@@ -47,7 +47,7 @@ public class StringExdTests : TempFolder
     public void ClassCodes_ConvertBothWays()
     {
         Assert.Equal("1.23", StringExd.ConvertClassNoToPointNo("00010023", 4));
-        Assert.Equal("1.2", StringExd.ConvertClassNoToPointNo("0102", 0 + 2));
+        Assert.Equal("1.2", StringExd.ConvertClassNoToPointNo("0102", 2));
         Assert.Equal("", StringExd.ConvertClassNoToPointNo("000100", 4));
         Assert.Equal("", StringExd.ConvertClassNoToPointNo("0001ab01", 4));
         Assert.Equal("00010023", StringExd.ConvertPointNoToClassNo("1.23", 0));
