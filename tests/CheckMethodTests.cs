@@ -60,6 +60,7 @@ public class CheckMethodTests
         Assert.True(focused);
         Assert.False(Check("-1", tb => CheckMethod.CheckTextNum(tb, ""), out dialogs, out focused));
         Assert.Equal(0, dialogs);
+        Assert.False(Check("abc", tb => CheckMethod.CheckTextNum(tb, ""), out dialogs, out focused));
     }
 
     [Fact]

@@ -83,9 +83,10 @@ namespace BaseClass
 
         public static bool CheckTextNum(TextBox tb, int iMin, int iMax, string strShowMsg)
         {
-            // Int32.MinValue as iMin turns the lower check off. For example, iMin 1 and iMax 10
-            // accept 1 through 10.
-            if (iMin != Int32.MinValue && Data.GetInt(tb.Text.Trim()) < iMin)
+            // Text that is not a whole number is refused. Int32.MinValue as iMin turns the lower
+            // check off. For example, iMin 1 and iMax 10 accept 1 through 10.
+            int iValue;
+            if (!Int32.TryParse(tb.Text.Trim(), out iValue) || (iMin != Int32.MinValue && iValue < iMin))
             {
                 if (strShowMsg.Length > 0)
                 {
@@ -95,7 +96,7 @@ namespace BaseClass
                 return false;
             }
 
-            if (iMax != Int32.MaxValue && Data.GetInt(tb.Text.Trim()) > iMax)
+            if (iMax != Int32.MaxValue && iValue > iMax)
             {
                 if (strShowMsg.Length > 0)
                 {
