@@ -292,11 +292,12 @@ namespace BaseClass
             string strFilePath;
             try
             {
-                rnd = new Random();
+                // Seeded from a new Guid, not the clock, so writes in quick succession draw
+                // different names.
+                rnd = new Random(Guid.NewGuid().GetHashCode());
                 strFilePath = strFolderName + "\\" + strPrefix;
                 // Only 99,999 names are possible, and an existing file with the same name is
-                // overwritten (append false). A new Random built in quick succession can give the
-                // same number.
+                // overwritten (append false).
                 strFilePath += rnd.Next(1, 100000).ToString() + "." + strExtend;
 
                 // Written in gb2312, matching WriteTextFile's default.
