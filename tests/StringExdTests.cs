@@ -33,6 +33,7 @@ public class StringExdTests : TempFolder
         Assert.Equal("cd", StringExd.Mid("ab,cd", 3, ",", false));
         Assert.Equal("cd", StringExd.Mid("ab,cd", 4, ",", true));
         Assert.Equal("ab", StringExd.Mid("ab,cd", 1, ",", true));
+        Assert.Equal("cd", StringExd.Mid("ab<>cd", 5, "<>", true));
         Assert.Equal("d", StringExd.Mid("ab,cd", 99, ",", false));
         Assert.Equal("", StringExd.Mid("", 0, ",", false));
     }

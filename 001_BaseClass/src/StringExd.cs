@@ -180,7 +180,7 @@ namespace BaseClass
                 int i = strSource.LastIndexOf(strStopSign, iStart);
                 if (i >= 0)
                 {
-                    iCharPos = i + 1;
+                    iCharPos = i + strStopSign.Length;
                     iLength = iStart - iCharPos + 1;
                 }
                 else
