@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.IO;
+using System.Text;
 using System.Net;
+using System.Net.Sockets;
 using System.Threading;
 using BaseClass;
 using Xunit;
@@ -217,5 +219,29 @@ public class StringExdTests : TempFolder
             Assert.NotEqual("", error);
             Assert.False(File.Exists(PathOf("t.html")));
         });
+    }
+
+    [Fact]
+    public void DownloadCutOffPartwayLeavesNoFile()
+    {
+        TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        Thread server = new Thread(() =>
+        {
+            using (TcpClient client = listener.AcceptTcpClient())
+            {
+                NetworkStream stream = client.GetStream();
+                stream.Read(new byte[4096], 0, 4096);
+                // One chunk of the body, then the connection closes before the last chunk.
+                byte[] reply = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Type: application/octet-stream\r\nTransfer-Encoding: chunked\r\n\r\n5\r\n12345\r\n");
+                stream.Write(reply, 0, reply.Length);
+            }
+        });
+        server.Start();
+        string error;
+        Assert.False(StringExd.SavePhotoFromUrlCommon(PathOf("cut.bin"), "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/cut.bin", out error));
+        Assert.False(File.Exists(PathOf("cut.bin")));
+        server.Join();
+        listener.Stop();
     }
 }

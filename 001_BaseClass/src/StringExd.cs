@@ -720,16 +720,18 @@ namespace BaseClass
             try
             {
                 System.Net.HttpWebRequest hwr = (System.Net.HttpWebRequest)WebRequest.Create(strUrl);
-                System.Net.HttpWebResponse hws = (System.Net.HttpWebResponse)hwr.GetResponse();
+                using (System.Net.HttpWebResponse hws = (System.Net.HttpWebResponse)hwr.GetResponse())
                 using (System.IO.Stream stream = hws.GetResponseStream())
                 {
                     // The body must decode as an image. It is re-encoded when saved, with the
                     // format taken from the Save call, not from the original bytes.
-                    System.Drawing.Bitmap img = new System.Drawing.Bitmap(stream);
-                    img.Save(strFilePath);
-                    img.Dispose();
-                    hws.Close();
-                    return true;
+                    using (System.Drawing.Bitmap img = new System.Drawing.Bitmap(stream))
+                    {
+                        img.Save(strFilePath);
+                        img.Dispose();
+                        hws.Close();
+                        return true;
+                    }
                 }
             }
             catch (Exception e)
@@ -786,7 +788,8 @@ namespace BaseClass
             }
             catch (Exception ex)
             {
-                if (stream2 != null) { stream2.Close(); }
+                // A download cut off partway leaves no partial file behind.
+                if (stream2 != null) { stream2.Close(); File.Delete(FileName); }
                 if (stream != null) { stream.Close(); }
                 if (response != null) { response.Close(); }
                 strError = ex.Message;
