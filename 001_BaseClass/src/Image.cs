@@ -105,12 +105,13 @@ namespace BaseClass
         /// <returns>是否成功</returns>
         public static bool BuildThumb(string SourceImagePath, string ThumbImagePath, int Quality, System.Drawing.Size MaxSize, out System.Drawing.Size ActualSize)
         {
-            // Any exception yields false with ActualSize set to 0x0; the bitmaps are only disposed
-            // on the success path.
+            // Any exception yields false with ActualSize set to 0x0, and the bitmaps are disposed.
+            Bitmap SourceImage = null;
+            Bitmap TargetImage = null;
             try
             {
                 IO.CheckSavePath(ThumbImagePath, true, true);
-                Bitmap SourceImage = new Bitmap(SourceImagePath);
+                SourceImage = new Bitmap(SourceImagePath);
                 int Height = SourceImage.Height;
                 int Width = SourceImage.Width;
                 int BuildWidth = MaxSize.Width;
@@ -130,7 +131,7 @@ namespace BaseClass
                 }
                 // The result never exceeds MaxSize in either direction, and small sources are
                 // enlarged to reach it.
-                Bitmap TargetImage = new Bitmap(BuildWidth, BuildHeight);
+                TargetImage = new Bitmap(BuildWidth, BuildHeight);
                 Graphics g = Graphics.FromImage(TargetImage);
                 g.DrawImage(SourceImage, 0, 0, BuildWidth, BuildHeight);
                 g.Dispose();
@@ -145,6 +146,8 @@ namespace BaseClass
             }
             catch
             {
+                if (SourceImage != null) { SourceImage.Dispose(); }
+                if (TargetImage != null) { TargetImage.Dispose(); }
                 ActualSize = new System.Drawing.Size(0, 0);
                 return false;
             }
@@ -455,12 +458,14 @@ namespace BaseClass
                             //阴影
                             System.Drawing.SolidBrush Shadow = new System.Drawing.SolidBrush(Color.FromArgb(MarkTextTransparence, 255, 255, 255));
                             g.DrawString(MarkText, MarkTextFont, Shadow, new PointF(x + MarkTextEffectOffset, y + MarkTextEffectOffset), StringFormat);
+                            Shadow.Dispose();
                             break;
                         case 2:
                             // Each colour channel is inverted, so black text gets a white shadow
                             // and vice versa.
                             System.Drawing.SolidBrush Shadow2 = new System.Drawing.SolidBrush(Color.FromArgb(MarkTextTransparence, 255 - MarkTextColor.R, 255 - MarkTextColor.G, 255 - MarkTextColor.B));
                             g.DrawString(MarkText, MarkTextFont, Shadow2, new PointF(x + MarkTextEffectOffset, y + MarkTextEffectOffset), StringFormat);
+                            Shadow2.Dispose();
                             break;
 
                     }
