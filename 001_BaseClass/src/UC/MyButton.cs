@@ -29,16 +29,17 @@ namespace BaseClass.UC
                 {
                     this.Font = font;
                 }
+                else
+                {
+                    font.Dispose();
+                }
                 this.Height = 25;
             }
             base.OnPaint(e);
         }
 
         #endregion
-        /// <summary>
-        /// The default is given as the string "0" while the property is an int.
-        /// </summary>
-        [System.ComponentModel.DefaultValue("0"), System.ComponentModel.Description("类型")]
+        [System.ComponentModel.DefaultValue(0), System.ComponentModel.Description("类型")]
         public int ButtonType
         {
             get

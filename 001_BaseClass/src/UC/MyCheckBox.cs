@@ -28,12 +28,16 @@ namespace BaseClass.UC
         {
             if (_CheckType == 0)
             {
-                // A new Font is made on each paint and the old one is not disposed. It is assigned
-                // only when it differs, since an equal font would invalidate again under Mono.
+                // A new Font is made on each paint. It is assigned only when it differs, since an
+                // equal font would invalidate again under Mono; else it is disposed.
                 Font font = new Font("宋体", 14, this.Font.Style, GraphicsUnit.Pixel, this.Font.GdiCharSet, this.Font.GdiVerticalFont);
                 if (!font.Equals(this.Font))
                 {
                     this.Font = font;
+                }
+                else
+                {
+                    font.Dispose();
                 }
             }
             base.OnPaint(pevent);
@@ -43,7 +47,7 @@ namespace BaseClass.UC
         /// <summary>
         /// 简化显示的CheckBox
         /// </summary>
-        [DefaultValue("0"), Description("类型")]
+        [DefaultValue(0), Description("类型")]
         public int CheckType
         {
             get { return _CheckType; }

@@ -29,10 +29,14 @@ namespace BaseClass.UC
             {
                 Font = font;
             }
+            else if (font != this.Font)
+            {
+                font.Dispose();
+            }
             base.OnPaint(e);
         }
 
-        [DefaultValue("0"), Description("类型")]
+        [DefaultValue(0), Description("类型")]
         public int LabelType
         {
             get
