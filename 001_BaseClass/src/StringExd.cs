@@ -728,8 +728,6 @@ namespace BaseClass
                     using (System.Drawing.Bitmap img = new System.Drawing.Bitmap(stream))
                     {
                         img.Save(strFilePath);
-                        img.Dispose();
-                        hws.Close();
                         return true;
                     }
                 }
