@@ -25,9 +25,6 @@ namespace PrintMenuClass
         /// </summary>
         public void BubbleSort()
         {
-            // list and MenuRows are the same List instance, so the swaps reorder MenuRows
-            // directly.
-            List<MenuRow> list = this.MenuRows;
             MenuRow temp = null;
             for (int i = 0; i < this.MenuRows.Count - 1; i++)
             {
@@ -37,13 +34,12 @@ namespace PrintMenuClass
                     // never swapped, which keeps the sort stable.
                     if (this.MenuRows[j].Row > this.MenuRows[j + 1].Row)
                     {
-                        temp = list[j];
-                        list[j] = list[j + 1];
-                        list[j + 1] = temp;
+                        temp = this.MenuRows[j];
+                        this.MenuRows[j] = this.MenuRows[j + 1];
+                        this.MenuRows[j + 1] = temp;
                     }
                 }
             }
-            this.MenuRows = list;
         }
     }
     public class MenuRow
