@@ -715,8 +715,6 @@ namespace BaseClass
                 strError = "错误：图片已存在";
                 return false;
             }
-            bool a = false;
-            
             try
             {
                 System.Net.HttpWebRequest hwr = (System.Net.HttpWebRequest)WebRequest.Create(strUrl);
@@ -736,7 +734,7 @@ namespace BaseClass
             {
                 strError = e.Message;
             }
-            return a;
+            return false;
         }
 
         /// <summary>
@@ -752,21 +750,21 @@ namespace BaseClass
                 strError = "错误：图片已存在";
                 return false;
             }
-            bool a = false;
+            bool blnSaved = false;
             System.Net.WebResponse response = null;
             Stream stream = null;
-            Stream stream2 = null;
+            Stream fileStream = null;
             try
             {
                 System.Net.HttpWebRequest wReq = (System.Net.HttpWebRequest)System.Net.WebRequest.Create(Url);
                 response = wReq.GetResponse();
-                // Text responses (such as error pages) are not saved, but stream2 stays null, so
+                // Text responses (such as error pages) are not saved, but fileStream stays null, so
                 // the Close below throws. The catch then reports that as an error and the result
                 // is false.
                 if (!response.ContentType.ToLower().StartsWith("text/"))
                 {
                     stream = response.GetResponseStream();
-                    stream2 = File.Create(FileName);
+                    fileStream = File.Create(FileName);
                     // Copies in 1 KB chunks until Read returns 0.
                     byte[] buffer = new byte[1024];
                     int size = 1;
@@ -775,24 +773,24 @@ namespace BaseClass
                         size = stream.Read(buffer, 0, buffer.Length);
                         if (size > 0)
                         {
-                            stream2.Write(buffer, 0, size);
+                            fileStream.Write(buffer, 0, size);
                         }
                     }
                 }
-                stream2.Close();
+                fileStream.Close();
                 stream.Close();
                 response.Close();               
-                a = true;
+                blnSaved = true;
             }
             catch (Exception ex)
             {
                 // A download cut off partway leaves no partial file behind.
-                if (stream2 != null) { stream2.Close(); File.Delete(FileName); }
+                if (fileStream != null) { fileStream.Close(); File.Delete(FileName); }
                 if (stream != null) { stream.Close(); }
                 if (response != null) { response.Close(); }
                 strError = ex.Message;
             }
-            return a;
+            return blnSaved;
         }
     }
 }
