@@ -140,7 +140,6 @@ namespace BaseClass
                 TargetImage.Save(ThumbImagePath, ImageCodecInfo, param);
                 SourceImage.Dispose();
                 TargetImage.Dispose();
-                g.Dispose();
                 ActualSize = new System.Drawing.Size(BuildWidth, BuildHeight);
                 return true;
             }
@@ -277,8 +276,7 @@ namespace BaseClass
             // MarkText must not be null; an empty or whitespace-only string skips the text step.
             if (MarkText.Trim().Length > 0)
             {
-                System.Drawing.SizeF TextSize = new System.Drawing.SizeF();
-                TextSize = g.MeasureString(MarkText, MarkTextFont);
+                System.Drawing.SizeF TextSize = g.MeasureString(MarkText, MarkTextFont);
                 // The text centre sits 5% of the height above the bottom: at 1000 rows that is 50
                 // rows, less half the text height.
                 int heightTmp = (int)(Height * 0.05);
@@ -400,8 +398,7 @@ namespace BaseClass
             // the text.
             if (MarkText.Trim().Length > 0)
             {
-                System.Drawing.SizeF TextSize = new System.Drawing.SizeF();
-                TextSize = g.MeasureString(MarkText, MarkTextFont);
+                System.Drawing.SizeF TextSize = g.MeasureString(MarkText, MarkTextFont);
                 float x = 0;
                 float y = 0;
                 // Positions 0 to 8 form a 3x3 grid read left to right, top to bottom; any other
