@@ -40,7 +40,7 @@ namespace BaseClass
         /// 在指定的字符串的左边取指定长度的字符
         /// </summary>
         /// <param name="str">原始字符串</param>
-        /// <param name="length">左边的刘度</param>
+        /// <param name="length">左边的长度</param>
         /// <returns></returns>
         public static string Left(string str, int length)
         {
@@ -59,7 +59,7 @@ namespace BaseClass
         /// 在指定的字符串的左边取指定长度的字符(如果字符串超长则末尾显示..)
         /// </summary>
         /// <param name="str">原始字符串</param>
-        /// <param name="length">左边的刘度</param>
+        /// <param name="length">左边的长度</param>
         /// <returns></returns>
         public static string LeftExd(string str, int length)
         {
@@ -79,7 +79,7 @@ namespace BaseClass
         /// 在指定的字符串的右边取指定长度的字符
         /// </summary>
         /// <param name="str">原始字符串</param>
-        /// <param name="length">右边的刘度</param>
+        /// <param name="length">右边的长度</param>
         /// <returns></returns>
         public static string Right(string str, int length)
         {
